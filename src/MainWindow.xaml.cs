@@ -4,7 +4,6 @@ using System.IO.Compression;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Shapes;
 using System.Windows.Threading;
 
 namespace Tiger.Merchant.Update
