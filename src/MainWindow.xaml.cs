@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
@@ -26,7 +27,10 @@ namespace Tiger.Merchant.Update
             Process[] processes = Process.GetProcessesByName(processName);
 
             foreach (Process item in processes)
+            {
                 item.Kill(); // 强制关闭当前进程
+                item.WaitForExit(); // 等待进程退出，释放其文件
+            }
 
             string zipFullPath = Path.Combine(curPath, "Tiger.Merchant.zip"); // 更新文件压缩包的目录
             if (File.Exists(zipFullPath))
@@ -43,31 +47,41 @@ namespace Tiger.Merchant.Update
 
         private void updateApp(object obj)
         {
-            string zipPath = obj.ToString();
-
-            string extractPath = Path.Combine(Directory.GetCurrentDirectory(), "NewVersion");
-            if (Directory.Exists(extractPath))
+            try
             {
-                Directory.Delete(extractPath, true);
+                string zipPath = obj.ToString();
+
+                string extractPath = Path.Combine(Directory.GetCurrentDirectory(), "NewVersion");
+                if (Directory.Exists(extractPath))
+                {
+                    Directory.Delete(extractPath, true);
+                }
+
+                ZipFile.ExtractToDirectory(zipPath, extractPath); // 解压缩文件
+
+                string[] files = Directory.GetFiles(extractPath, "*", SearchOption.AllDirectories); // 含子文件夹中的文件
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() => { pbar.Maximum = files.Length; }));
+
+                foreach (var item in files) // 更新文件
+                {
+                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() => { pbar.Value += 1; tbFileName.Text = Path.GetFileName(item); }));
+                    string target = Path.Combine(Directory.GetCurrentDirectory(), item.Substring(extractPath.Length + 1)); // 保持子文件夹的相对路径
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(item, target, true);
+                    Thread.Sleep(100);
+                }
+
+                File.Delete(zipPath); // 删除压缩文件
+
+                DirectoryInfo dic = new DirectoryInfo(extractPath); // 删除临时解压文件夹
+                dic.Delete(true);
+
+                Process.Start("Tiger.Merchant.exe"); // 再次启动应用程序
             }
-
-            ZipFile.ExtractToDirectory(zipPath, extractPath); // 解压缩文件
-
-            this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() => { pbar.Maximum = Directory.GetFiles(extractPath).Length; }));
-
-            foreach (var item in Directory.GetFiles(extractPath)) // 更新文件
+            catch (Exception ex) // 升级出错时提示，不让线程异常结束程序
             {
-                this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() => { pbar.Value += 1; tbFileName.Text = Path.GetFileName(item); }));
-                File.Copy(item, Path.Combine(Directory.GetCurrentDirectory(), Path.GetFileName(item)), true);
-                Thread.Sleep(100);
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() => { MessageBox.Show("升级失败：" + ex.Message); }));
             }
-
-            File.Delete(zipPath); // 删除压缩文件
-
-            DirectoryInfo dic = new DirectoryInfo(extractPath); // 删除临时解压文件夹
-            dic.Delete(true);
-
-            Process.Start("Tiger.Merchant.exe"); // 再次启动应用程序
 
             this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(() => { this.Close(); }));
         }
